@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class MusicalInstrumentTimer : MonoBehaviour {
+	/// <summary>
+	/// Holds only a name; it has no timing behaviour of its own.
+	/// </summary>
+	public string instrumentName;
+	
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

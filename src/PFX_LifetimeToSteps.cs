@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class PFX_LifetimeToSteps : MonoBehaviour
+{
+    StepClock sc;
+    public float lifeTimeInSteps = 2f;
+
+	void Start ()
+    {
+        sc = GameObject.FindGameObjectWithTag("StepClock").GetComponent<StepClock>();
+
+        ParticleSystem ps = gameObject.GetComponent<ParticleSystem>();
+
+        // Only the milliseconds part of the step is used. A 500 ms step with 2 steps gives a 1 s
+        // lifetime; whole seconds of the step are ignored.
+        float newPSLifetimeAsMilliseconds = (sc.stepTS.Milliseconds * lifeTimeInSteps);
+        float newPSLifetimeAsSeconds = newPSLifetimeAsMilliseconds / 1000f;
+        ps.startLifetime = newPSLifetimeAsSeconds;
+    }
+	
+	void Update ()
+    {
+	
+	}
+}
