@@ -62,9 +62,8 @@ public class FPS_Counter : MonoBehaviour
 				framesBelowAcceptableMinimumFPS++;
 			}
 			
-			// Dividing by the total frameCount, including the skipped frames, gives early samples
-			// a smaller weight than a true average would.
-			fpsAverage += (fpsCurr - fpsAverage) / (Time.frameCount); // constantly recalculating an example:
+			// Divided by the frames measured, leaving out the five skipped ones.
+			fpsAverage += (fpsCurr - fpsAverage) / (Time.frameCount - 5); // constantly recalculating an example:
 																	  // 10 = 0 + (10-0) / 1
 																	  // 15 = 10 + (20 - 10) / 2
 																	  // 20 = = 15 + (30 - 15) / 3
@@ -73,8 +72,7 @@ public class FPS_Counter : MonoBehaviour
 
 	public float CalculatePercentOfTimeBelowAcceptableMinimumFPS()
 	{
-		// The skipped early frames are counted in the divisor but never in the numerator, which
-		// lowers the percentage a little.
-		return ((float)framesBelowAcceptableMinimumFPS / (float)Time.frameCount) * 100;
+		// Out of the frames measured, leaving out the five skipped ones.
+		return ((float)framesBelowAcceptableMinimumFPS / (float)(Time.frameCount - 5)) * 100;
 	}
 }

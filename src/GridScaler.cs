@@ -58,6 +58,7 @@ public class GridScaler : MonoBehaviour
                         MeshRenderer mRend = gameObject.GetComponent<MeshRenderer>();
                         mRend.enabled = true;
                     }
+                    setScale = true;
                 }
             }
             else
@@ -75,10 +76,8 @@ public class GridScaler : MonoBehaviour
                     MeshRenderer mRend = gameObject.GetComponent<MeshRenderer>();
                     mRend.enabled = true;
                 }
+                setScale = true;
             }
-            // In the beat-length branch this runs even when the Player was missing, so that case
-            // is never tried again.
-            setScale = true;
         }
     }
 

@@ -11,9 +11,8 @@ public class PFX_LifetimeToSteps : MonoBehaviour
 
         ParticleSystem ps = gameObject.GetComponent<ParticleSystem>();
 
-        // Only the milliseconds part of the step is used. A 500 ms step with 2 steps gives a 1 s
-        // lifetime; whole seconds of the step are ignored.
-        float newPSLifetimeAsMilliseconds = (sc.stepTS.Milliseconds * lifeTimeInSteps);
+        // A 500 ms step with 2 steps gives a 1 s lifetime.
+        float newPSLifetimeAsMilliseconds = ((float)sc.stepTS.TotalMilliseconds * lifeTimeInSteps);
         float newPSLifetimeAsSeconds = newPSLifetimeAsMilliseconds / 1000f;
         ps.startLifetime = newPSLifetimeAsSeconds;
     }

@@ -89,16 +89,21 @@ public class Spawn_PFX_2 : MonoBehaviour
         state = "permenant";
     }
 
+    // The permanent sphere's particles stay, with the 10000 s lifetime BasicCubeDisplay uses for
+    // its points.
     void EmitPermenantParticles(float givenSphereRadius)
     {
+        EmitParticles(givenSphereRadius, 10000);
     }
 
     void EmitParticles(float givenSphereRadius)
     {
-        // The particle lifetime is only the milliseconds part of the step TimeSpan. For a 1.25 s
-        // step this gives 0.25 s, not 1.25 s.
-        float newPSTime = sc.stepTS.Milliseconds / 1000f;
+        // The particles last one step: 1.25 s at 48 bpm.
+        EmitParticles(givenSphereRadius, (float)sc.stepTS.TotalMilliseconds / 1000f);
+    }
 
+    void EmitParticles(float givenSphereRadius, float newPSTime)
+    {
         for (int i = 0; i < spherePoints.Count; i++)
         {
             int[] childIndices = pointToPSIndexList[i];

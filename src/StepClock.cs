@@ -74,8 +74,9 @@ public class StepClock : MonoBehaviour {
 				tempLastStepTime = System.DateTime.Now;
 				
 				if(steps+1 < scheduledStepTimes.Count) {
-					float blah = Time.time - scheduledStepTimes[steps+1];
-					nextStepTime = System.DateTime.Now.AddMilliseconds((double)(1000f/blah));
+					// The wall-clock time of the next scheduled step.
+					float secondsToNextStep = scheduledStepTimes[steps+1] - Time.time;
+					nextStepTime = System.DateTime.Now.AddSeconds((double)secondsToNextStep);
 				}
 				
 				return true;
@@ -120,9 +121,7 @@ public class StepClock : MonoBehaviour {
 	
 	public float getBeatCoefficent() {
 		System.TimeSpan t = System.DateTime.Now - lastStepTime;
-		// TimeSpan.Milliseconds is only the 0–999 part, so spans of a second or more wrap instead
-		// of growing.
-		float percentage = (float)t.Milliseconds/(float)stepTS.Milliseconds;
+		float percentage = (float)t.TotalMilliseconds/(float)stepTS.TotalMilliseconds;
 		return percentage;
 	}
 }

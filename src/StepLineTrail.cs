@@ -77,9 +77,9 @@ public class StepLineTrail : MonoBehaviour
         {
             for (int i = posIterator; i > trailPosEnd; i--)
             {
-                // The stop at i <= 1 leaves indices 0 and 1 out of the trail. Vertices left
-                // unwritten keep their earlier positions.
-                if (i <= 1 || i >= parentSS.positions.Count)
+                // The segment from positions[1] back to positions[0] is the last one. Vertices
+                // left unwritten keep their earlier positions.
+                if (i < 1 || i >= parentSS.positions.Count)
                 {
                     break;
                 }

@@ -101,11 +101,12 @@ public class StepShot : MonoBehaviour {
 	public Vector3 GetLastPosition() {
 		
 		// With the iterator already advanced past the current position, two back is the previous
-		// position; at 1 this returns positions[1], and before any move a far-away sentinel.
+		// position; at 1 the only visited position is positions[0], and before any move a far-away
+		// sentinel.
 		if(_positionIterator > 1) {
 			return positions[_positionIterator-2];
 		}else if(_positionIterator == 1) {
-			return positions[1];
+			return positions[0];
 		}
 		
 		return new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);

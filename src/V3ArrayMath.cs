@@ -99,11 +99,11 @@ public class V3ArrayMath : MonoBehaviour {
 		// iterate through the given V3[], looking for minimum X, Y, and Z
 		for(int i = 0; i < givenV3s.Length; i++) {
 			Vector3 v = givenV3s[i];
-			// All three axes must be smaller at once, so the result is a point from the array only
-			// when one point dominates; otherwise it can stay at float.MaxValue or be a point that
-			// is not the per-axis minimum.
-			if(v.x < currentMinimum.x && v.y < currentMinimum.y && v.z < currentMinimum.z) {
-				currentMinimum = v;
+			// Each axis is taken on its own, so the result is the corner of the bounding box.
+			for(int axis = 0; axis < 3; axis++) {
+				if(v[axis] < currentMinimum[axis]) {
+					currentMinimum[axis] = v[axis];
+				}
 			}
 		}
 		return currentMinimum;
@@ -118,10 +118,11 @@ public class V3ArrayMath : MonoBehaviour {
 		// iterate through the given V3[], looking for maximum X, Y, and Z
 		for(int i = 0; i < givenV3s.Length; i++) {
 			Vector3 v = givenV3s[i];
-			// Same all-axes rule as the minimum: the per-axis maxima are only found by the
-			// single-axis methods below.
-			if(v.x > currentMaximum.x && v.y > currentMaximum.y && v.z > currentMaximum.z) {
-				currentMaximum = v;
+			// Each axis on its own, as for the minimum.
+			for(int axis = 0; axis < 3; axis++) {
+				if(v[axis] > currentMaximum[axis]) {
+					currentMaximum[axis] = v[axis];
+				}
 			}
 		}
 		return currentMaximum;
