@@ -23,23 +23,7 @@ public static class FirstLevel
         MakePalette(palette, "XAxisLine", "YAxisLine", "ZAxisLine", "BeatParticles");
         StepClock stepClock = MakeClock(bpm, trackSeconds);
 
-        // Each bar holds the drums, which hold a kick on the bar's first and third beats.
-        GameObject bars = Make("BarsParentGO", "BarsParentGO");
-        int barCount = Mathf.FloorToInt(trackSeconds * bpm / 60f / 4f);
-        for (int b = 1; b <= barCount; b++)
-        {
-            GameObject bar = Make("Bar " + b, parent: bars);
-            Add<MusicalBar>(bar).barIndex = b;
-            GameObject drums = Make("Drums", parent: bar);
-            Add<MusicalInstrumentTimer>(drums).instrumentName = "Drums";
-            foreach (float position in new[] { 0f, 8f })
-            {
-                MusicalBeatTimer kick = Add<MusicalBeatTimer>(Make("Kick", parent: drums));
-                kick.beatName = "Kick";
-                kick.beatPositionInBar = position;
-                kick.beatLengthInBeatFractions = 4;
-            }
-        }
+        MakeBars(Mathf.FloorToInt(trackSeconds * bpm / 60f / 4f));
 
         LevelCube levelCube = Add<LevelCube>(Make("LevelCube", "LevelCube"));
         levelCube.axisSizes = new Vector3(8, 8, 96);
@@ -132,6 +116,26 @@ public static class FirstLevel
         StepClock stepClock = Add<StepClock>(Make("StepClock", "StepClock"));
         stepClock.bpm = clockBpm;
         return stepClock;
+    }
+
+    /// <summary>The bars, each holding the drums, which hold a kick on the bar's first and third beats.</summary>
+    public static void MakeBars(int barCount)
+    {
+        GameObject bars = Make("BarsParentGO", "BarsParentGO");
+        for (int b = 1; b <= barCount; b++)
+        {
+            GameObject bar = Make("Bar " + b, parent: bars);
+            Add<MusicalBar>(bar).barIndex = b;
+            GameObject drums = Make("Drums", parent: bar);
+            Add<MusicalInstrumentTimer>(drums).instrumentName = "Drums";
+            foreach (float position in new[] { 0f, 8f })
+            {
+                MusicalBeatTimer kick = Add<MusicalBeatTimer>(Make("Kick", parent: drums));
+                kick.beatName = "Kick";
+                kick.beatPositionInBar = position;
+                kick.beatLengthInBeatFractions = 4;
+            }
+        }
     }
 
     /// <summary>A shot moving one cell left a step, with its warning icon and trail.</summary>

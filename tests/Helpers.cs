@@ -9,10 +9,10 @@ using Xunit;
 /// <summary>Loads scenes through the engine stand-in, as the example does, with PlayerPrefs in a file of the test's own.</summary>
 public static class Scene
 {
-    public static void Load(Action build, string level = "Test")
+    public static void Load(Action build, string level = "Test", bool keepPrefs = false)
     {
         Engine.Reset();
-        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "rhythm-tests-" + Guid.NewGuid() + ".json");
+        if (!keepPrefs) PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "rhythm-tests-" + Guid.NewGuid() + ".json");
         Engine.RegisterLevel(level, build);
         Engine.LoadLevel(level);
     }

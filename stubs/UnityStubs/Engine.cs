@@ -40,6 +40,7 @@ namespace UnityEngine
             objects.Clear(); scripts.Clear(); toDestroy.Clear(); coroutines.Clear(); contacts.Clear();
             origin = -1;
             Time.frameCount = 0;
+            Time.time = 0;
             pendingLevel = null;
         }
 
@@ -224,7 +225,9 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyNow(c);
+                // Every OnDestroy runs while the object's components are all still there.
+                foreach (Component c in go.components) if (c.awoken) Call(c, "OnDestroy");
+                foreach (Component c in go.components) { c.destroyed = true; scripts.Remove(c); }
                 go.transform.parent = null;
                 objects.Remove(go);
             }
