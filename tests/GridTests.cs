@@ -63,7 +63,7 @@ public class GridTests
         GridScaler scaler = null;
         string printed = Scene.Printed(() =>
         {
-            StepEffectTests.Clocked(600, () =>
+            Scene.Clocked(600, () =>
             {
                 Scene.Make("LevelCube", "LevelCube").AddComponent<LevelCube>().axisSizes = new Vector3(4, 4, 4);
                 FirstLevel.MakeBars(1);

@@ -17,6 +17,9 @@ public static class Scene
         Engine.LoadLevel(level);
     }
 
+    /// <summary>A scene with the step clock of level "First" and what the build adds.</summary>
+    public static void Clocked(float bpm, Action build) { Load(() => { FirstLevel.MakeClock(bpm, 30); build(); }); }
+
     /// <summary>
     /// Level "First" at 300 bpm, so that a step lasts 0.2 s. A frame that is slow for want of compiled code
     /// could carry the player past its movement box, so the first load warms the code up.

@@ -53,13 +53,13 @@ public class RuleTests
     [Fact]
     public void TheClockStepsOnWholeBarsOfBeatsAndKnowsWhenTheNextStepComes()
     {
-        StepEffectTests.Clocked(120, () => { });
+        Scene.Clocked(120, () => { });
         Engine.Frame();
         List<float> beats = Scene.Find<BeatEventProjector>("BeatEventProjector").ProjectBeatEvents(new AudioClip("61 s", 61));
         Assert.Equal(120, beats.Count);
         Assert.Equal(59.5f, beats.Last());
 
-        StepEffectTests.Clocked(600, () => GameObject.Find("MusicJukebox").GetComponent<AudioSource>().clip = new AudioClip("Short", 0.9f));
+        Scene.Clocked(600, () => GameObject.Find("MusicJukebox").GetComponent<AudioSource>().clip = new AudioClip("Short", 0.9f));
         Scene.RunToStep(2);
         StepClock clock = Scene.Clock;
         Assert.Equal((0.1f, 0.2f), (clock.getLastScheduledStepTime(), clock.getNextScheduledStepTime()));
@@ -74,7 +74,7 @@ public class RuleTests
     public void RatingsTakeTheNarrowestWindowAroundTheNearestStep()
     {
         MovementRatingGenerator rating = null;
-        StepEffectTests.Clocked(60, () => rating = Scene.Make("Rater").AddComponent<MovementRatingGenerator>());
+        Scene.Clocked(60, () => rating = Scene.Make("Rater").AddComponent<MovementRatingGenerator>());
         Engine.Frame();
         Engine.Frame();
         rating.RateMovementTime(0.97f);

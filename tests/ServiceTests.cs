@@ -92,7 +92,7 @@ public class ServiceTests
     public void TheBeatMonitorMeasuresHowLateEachStepCame()
     {
         SynchronousBeatMonitor monitor = null;
-        StepEffectTests.Clocked(600, () => monitor = Scene.Make("Monitor").AddComponent<SynchronousBeatMonitor>());
+        Scene.Clocked(600, () => monitor = Scene.Make("Monitor").AddComponent<SynchronousBeatMonitor>());
         monitor.calculateBeatDeltasTime = 0.5f;
         Engine.RunSeconds(0.7f);
         Assert.InRange(monitor.beatDeltas.Count, 4, 7);

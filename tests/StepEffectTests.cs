@@ -6,8 +6,6 @@ using Xunit;
 /// <summary>Job 9: spawners and particle effects that follow the step clock.</summary>
 public class StepEffectTests
 {
-    public static void Clocked(float bpm, Action build) { Scene.Load(() => { FirstLevel.MakeClock(bpm, 30); build(); }); }
-
     static Spawn_PFX_2 Sphere(GameObject parent = null)
     {
         GameObject sphere = Scene.Make("Sphere", position: new Vector3(1, 2, 3), parent: parent);
@@ -24,7 +22,7 @@ public class StepEffectTests
     public void TheSpawnerSpawnsEveryNStepsAndItsSpecialSphereIsEmittedToStay()
     {
         StepSpawner spawner = null;
-        Clocked(600, () =>
+        Scene.Clocked(600, () =>
         {
             spawner = Scene.Make("Spawner", position: new Vector3(1, 2, 3)).AddComponent<StepSpawner>();
             spawner.spawnedPrefab = Engine.Prefab(Scene.Make("Spawned", "Spawned"));
@@ -51,7 +49,7 @@ public class StepEffectTests
         Spawn_PFX_2 sphere = null;
         Spawn_PFX_1 rotating = null;
         ParticleSystem everyTwo = null;
-        Clocked(600, () =>
+        Scene.Clocked(600, () =>
         {
             sphere = Sphere();
             rotating = Scene.Make("Rotating").AddComponent<Spawn_PFX_1>();
@@ -84,7 +82,7 @@ public class StepEffectTests
     {
         Spawn_PFX_2 sphere = null;
         ParticleSystem twoSteps = null;
-        Clocked(60, () =>
+        Scene.Clocked(60, () =>
         {
             sphere = Sphere();
             GameObject go = Scene.Make("Two steps");
