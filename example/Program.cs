@@ -12,12 +12,12 @@ public static class Program
         Engine.RegisterLevel("First", FirstLevel.Build);
         Engine.LoadLevel("First");
         Console.WriteLine("Level First: arrows steer while the player is in the movement box, Tab saves the colour assignments, Escape quits.");
+        StepClock stepClock = GameObject.FindGameObjectWithTag("StepClock").GetComponent<StepClock>();
+        LevelStateManager levelState = GameObject.FindGameObjectWithTag("LevelStateManager").GetComponent<LevelStateManager>();
         int shownStep = 0;
         while (!Input.GetKeyDown(KeyCode.Escape))
         {
             Engine.Frame();
-            StepClock stepClock = GameObject.FindGameObjectWithTag("StepClock").GetComponent<StepClock>();
-            LevelStateManager levelState = GameObject.FindGameObjectWithTag("LevelStateManager").GetComponent<LevelStateManager>();
             if (stepClock.steps != shownStep)
             {
                 shownStep = stepClock.steps;
