@@ -141,7 +141,7 @@ public class BasicCubeDisplay : MonoBehaviour {
 					"zLine "+zInterior.ToString(),
 					bV,
 					new Vector3(bV.x,bV.y,lc.zLimits[1]),
-					"YAxisLine"
+					"ZAxisLine"
 				);
 				zInterior++;
 			}
@@ -163,7 +163,7 @@ public class BasicCubeDisplay : MonoBehaviour {
 					"yLine "+yInterior.ToString(),
 					bV,
 					new Vector3(bV.x,lc.yLimits[1],bV.z),
-					"ZAxisLine"
+					"YAxisLine"
 				);
 				yInterior++;
 			}
@@ -218,7 +218,7 @@ public class BasicCubeDisplay : MonoBehaviour {
 		bl.SetupBuildingLine(givenLinePoints);
 		
 		FlashingStepLineRenderer fslr = givenGO.AddComponent<FlashingStepLineRenderer>();
-		fslr.originalSize = boundryLineSize;
+		fslr.originalSize = givenGO.tag.Equals("CubeInteriorLine") ? interiorLineSize : boundryLineSize;
 		fslr.stepFractionToBoost = 2;
 	}
 	

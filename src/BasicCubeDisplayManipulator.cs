@@ -31,7 +31,7 @@ public class BasicCubeDisplayManipulator : MonoBehaviour {
 		// The player may be spawned after this starts, so it is looked up each frame until found.
 		if(playerGO == null){ 
 			playerGO = GameObject.FindGameObjectWithTag("Player"); 
-			cmp = playerGO.GetComponent<ContinuosMovementPlayer>();
+			if(playerGO != null){ cmp = playerGO.GetComponent<ContinuosMovementPlayer>(); }
 		}
 		
 		// All beam hiding runs only on a step frame, not every frame.

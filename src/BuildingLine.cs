@@ -62,7 +62,7 @@ public class BuildingLine : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Sets the end position to the start point, so the line begins with zero length before
+	/// Sets both positions to the start point, so the line begins with zero length before
 	/// building.
 	/// </summary>
 	public void SetupBuildingLine(Vector3[] givenPointV3s){
@@ -72,6 +72,7 @@ public class BuildingLine : MonoBehaviour {
 			// Get LineRenderer
 			lr = gameObject.GetComponent<LineRenderer>();
 			// Set Position
+			lr.SetPosition(0,pointV3s[0]);
 			lr.SetPosition(1,pointV3s[0]);
 		
 			// Disable Line To Wait For Building Cycle

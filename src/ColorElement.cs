@@ -11,7 +11,7 @@ public class ColorElement : MonoBehaviour {
 	
 	/// <summary>
 	/// The manager is found in Awake and queried in Start, so its own Awake has already built the
-	/// assignments.
+	/// assignments, and the palette is loaded on that first query if the manager has not started.
 	/// </summary>
 	void Awake(){
 		cem = GameObject.FindGameObjectWithTag("ColorElementManager").GetComponent<ColorElementManager>();

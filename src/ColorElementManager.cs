@@ -18,6 +18,7 @@ public class ColorElementManager : MonoBehaviour {
 	
 	public bool clearSerialziedElementClassAssignments = false;
 	bool serializedElementClassAssignments = false;
+	bool paletteLoaded = false;
 	
 	public bool randomPaletteAssociation = true;
 	
@@ -45,8 +46,10 @@ public class ColorElementManager : MonoBehaviour {
 		}
 	}
 
-	// Use this for initialization
+	// Use this for initialization; an element's Start may run it first, through GetColorFromElementClass.
 	void Start () {
+		if(paletteLoaded){ return; }
+		paletteLoaded = true;
 		paletteArray = paletteSerializer.ColorPaletteFromPaletteIterator(paletteIndex);
 		
 		if(clearSerialziedElementClassAssignments){
@@ -189,6 +192,8 @@ public class ColorElementManager : MonoBehaviour {
 	
 	
 	public Color32 GetColorFromElementClass(string givenElementClass){
+		// Unity does not order Start calls, so the serialized palette is loaded here if this Start has not run yet.
+		if(!paletteLoaded){ Start(); }
 		foreach(string ea in elementClassAssignments){
 			string[] splitString = ea.Split(',');
 			if(splitString[0].Equals(givenElementClass)){

@@ -86,6 +86,8 @@ public class ContinuosMovementPlayer : MonoBehaviour
 		verticalMovementDirection = Vector3.zero;
 
 		lastGridPos = this.transform.position;
+		// Until the first target is set, the target is the spawn point.
+		lastPos = targetPos = targetGridPos = this.transform.position;
 		if (enableBeatIcon) {
 			bi = GameObject.FindGameObjectWithTag ("BeatIcon").GetComponent<BeatIcon> ();
 		}
@@ -254,7 +256,8 @@ public class ContinuosMovementPlayer : MonoBehaviour
 		// Only the first "move" sends the analytics event, rounded to whole seconds.
 		if(action.Equals("move")&& !hasMoved)
 		{
-			Analytics ga = GameObject.FindGameObjectWithTag("GoogleAnalyticsGO").GetComponent<Analytics>();
+			GameObject gaGO = GameObject.FindGameObjectWithTag("GoogleAnalyticsGO");
+			Analytics ga = gaGO != null ? gaGO.GetComponent<Analytics>() : null;
 
 
 			if(ga != null)

@@ -83,8 +83,8 @@ public class DynamicGridScaler : MonoBehaviour
         gridScale = lc.WorldScaleFromRelativeGridScale(relativeGridScale);
         if (zScaleFromBeatLength == true)
         {
-            // With segment length 2, a 0.5 s step and a 1 s beat, the Z scale is 2 * 0.5 * 1 = 1.
-            float zScale = (lc.zSegmentLength) * ((float) sc.stepTS.TotalSeconds * targetBeatLengthInSeconds);
+            // The player's travel over the beat: with segment length 2, a 0.5 s step and a 1 s beat, 2 / 0.5 * 1 = 4.
+            float zScale = (lc.zSegmentLength / (float) sc.stepTS.TotalSeconds) * targetBeatLengthInSeconds;
             gridScale.z = zScale;
         }
 

@@ -40,8 +40,8 @@ public class GridScaler : MonoBehaviour
                 GameObject playerGO = GameObject.FindGameObjectWithTag("Player");
                 if (playerGO != null) // but this early in the game, the player might not have been instantiated yet
                 {
-                    // Z scale = segment length * step seconds * beat seconds; 2 * 0.5 * 1 gives 1.
-                    float zScale = lc.zSegmentLength * ((float)sc.stepTS.TotalSeconds * targetBeatLengthInSeconds);
+                    // Z scale = segment length / step seconds * beat seconds, the player's travel over the beat; 2 / 0.5 * 1 gives 4.
+                    float zScale = (lc.zSegmentLength / (float)sc.stepTS.TotalSeconds) * targetBeatLengthInSeconds;
                     Vector3 localScaleToSet = lc.WorldScaleFromRelativeGridScale(relativeGridScale);
                     localScaleToSet.z = zScale;
                     if (scalingAPlane == false)

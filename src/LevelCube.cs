@@ -27,7 +27,7 @@ public class LevelCube : MonoBehaviour {
 
 	void Start () {
 
-		Vector3[] lCubeAxisBoundries = new Vector3[2] { new Vector3 (0, 0, 0), axisSizes};
+		Vector3[] lCubeAxisBoundries = new Vector3[2] { this.transform.position, this.transform.position + axisSizes};
 		
 		// Must run before the other setup steps: it also sets the segment lengths used by every
 		// position method.
@@ -244,11 +244,10 @@ public class LevelCube : MonoBehaviour {
 			for (int y = 0; y < yTotalDivisions; y++) {
 				for (int z = 0; z < zTotalDivisions; z++) {
 					
-					// Vertices are built from the origin, not the transform position, while the
-					// limits use the transform position.
-					float xPos = x * xSegmentLength;
-					float yPos = y * ySegmentLength;
-					float zPos = z * zSegmentLength;
+					// Vertices start at the lower boundary, as the limits do.
+					float xPos = givenAxisBoundries[0].x + x * xSegmentLength;
+					float yPos = givenAxisBoundries[0].y + y * ySegmentLength;
+					float zPos = givenAxisBoundries[0].z + z * zSegmentLength;
 					
 					Vector3 vertex = new Vector3(xPos, yPos, zPos);
 					vertices[vertexIterator] = vertex;

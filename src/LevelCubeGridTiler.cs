@@ -17,9 +17,9 @@ public class LevelCubeGridTiler : MonoBehaviour {
 		transform.localScale = new Vector3(scaledWidth, 1, scaledLength);
 		
 		// Translate X,Z and Position Cube
-		float x = (lc.xLimits[1] - lc.xLimits[0])/2.0f;
-		// Half the span is used as the centre, so this assumes the lower limits are at 0.
-		float z = (lc.zLimits[1] - lc.zLimits[0])/2.0f; 
+		float x = (lc.xLimits[1] + lc.xLimits[0])/2.0f;
+		// The centre between the limits.
+		float z = (lc.zLimits[1] + lc.zLimits[0])/2.0f; 
 		transform.position = new Vector3(x, yOffset, z);
 		
 		// Get Texture Scale Aspect For TextureR
@@ -38,7 +38,7 @@ public class LevelCubeGridTiler : MonoBehaviour {
 
 		// With 8 X divisions, the width grows by a factor of 1 + 1/10.
 		float newScaleX = transform.localScale.x * (1 + (1 / (lc.axisDivisions.x + 2.0f)));
-		float newScaleZ = transform.localScale.z * (1 + (1 / ((lc.axisDivisions.z*4) + 2.0f)));
+		float newScaleZ = transform.localScale.z * (1 + (1 / ((lc.axisDivisions.z + 2.0f)*4)));
 		transform.localScale = new Vector3(newScaleX, 1, newScaleZ);
 	}
 	

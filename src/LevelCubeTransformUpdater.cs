@@ -12,7 +12,7 @@ public class LevelCubeTransformUpdater : MonoBehaviour {
 	public Vector3 gridRelativePosition; // Where to update it
 	public bool gridPositionRelativeToPlayerZOnly;
 	/// <summary>
-	/// Runs every frame, looking up the player by tag until it is found; the player tag must exist.
+	/// Runs every frame, looking up the player by tag until it is found.
 	/// </summary>
 	public bool onGridPositionOnly; // Don't offset 
 	public bool updatePositionOnStepOnly = true;
@@ -26,7 +26,8 @@ public class LevelCubeTransformUpdater : MonoBehaviour {
 	
 	void Update () {
 		if(cmp == null){ 
-			cmp = GameObject.FindGameObjectWithTag("Player").GetComponent<ContinuosMovementPlayer>();
+			GameObject playerGO = GameObject.FindGameObjectWithTag("Player");
+			if(playerGO != null){ cmp = playerGO.GetComponent<ContinuosMovementPlayer>(); }
 		}
 
 		

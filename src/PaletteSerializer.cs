@@ -14,8 +14,8 @@ public class PaletteSerializer : MonoBehaviour {
 	
 	public bool clearSerializedPalettes = false;
 	
-	// Use this for initialization
-	void Start () {
+	// In Awake, so the palettes are stored before any Start reads them.
+	void Awake () {
 		if(clearSerializedPalettes) {
 			ClearSerializedPalettes();
 		}

@@ -30,7 +30,7 @@ public class RateBuilderCubeDisplay : MonoBehaviour
     {
         if (firstFrame == true)
         {
-            // An unknown mode returns null here, and the Count lookups below then throw.
+            // An unknown mode prints a warning and keeps the lines in the order they were found.
             lineGOs = OrderLineGOsFromMode();
         }
 
@@ -89,7 +89,7 @@ public class RateBuilderCubeDisplay : MonoBehaviour
         else
         {
             print("WARNING: RateBuilderCubeDisplay mode string set to a mode that does not exist");
-            return null;
+            return lineGOs;
         }
     }
 
@@ -108,9 +108,9 @@ public class RateBuilderCubeDisplay : MonoBehaviour
             {
                 for (int mC = 0; mC < lc.axisDivisions.x + 2; mC++)
                 {
-                    float X = mC * lc.xSegmentLength;
-                    float Y = col * lc.ySegmentLength;
-                    float Z = row * lc.zSegmentLength;
+                    float X = lc.xLimits[0] + mC * lc.xSegmentLength;
+                    float Y = lc.yLimits[0] + col * lc.ySegmentLength;
+                    float Z = lc.zLimits[0] + row * lc.zSegmentLength;
                     Vector3 startPos = new Vector3(X, Y, Z);
 
                     GameObject bLineGO = BuildingLineGOFromStartPosition(startPos, givenLineGOs);

@@ -30,8 +30,8 @@ public class SpecialLevelConnectorPipe : MonoBehaviour
         
         distancePerStep += (Time.deltaTime * (lengthOfAccelerationStepInSeconds));
 
-        // With a 0.5 s step and distancePerStep 10, the pipe moves 5 units per second.
-        float distancePerSecond = (stepLengthInSeconds * distancePerStep);
+        // With a 0.5 s step and distancePerStep 10, the pipe moves 20 units per second.
+        float distancePerSecond = (distancePerStep / stepLengthInSeconds);
 
         transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + (Time.deltaTime * distancePerSecond));
     }
@@ -39,8 +39,8 @@ public class SpecialLevelConnectorPipe : MonoBehaviour
     void RotateLCP()
     {
         float stepLengthInSeconds = ((float)sc.stepTS.TotalMilliseconds / 1000f);
-        float rotationsPerSecond = stepLengthInSeconds * rotationsPerStep;
-        // Degrees per second: a 0.5 s step with 2 rotations per step gives 360 degrees per second.
+        float rotationsPerSecond = rotationsPerStep / stepLengthInSeconds;
+        // Degrees per second: a 0.5 s step with 2 rotations per step gives 1440 degrees per second.
         float rotationValue0to180 = 360 * rotationsPerSecond;
         Vector3 newRotation = new Vector3(0, 0, rotationValue0to180 * Time.deltaTime);
 

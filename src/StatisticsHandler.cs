@@ -37,10 +37,10 @@ public class StatisticsHandler : MonoBehaviour {
 	
 	/// <summary>
 	/// When setSessionStart is false the stored round-trip ("o") string is parsed back, so a
-	/// session spans scene loads; with nothing stored the parse of an empty string throws.
+	/// session spans scene loads; with nothing stored yet the session starts now.
 	/// </summary>
 	private DateTime SetupSessionStartDT() {
-		if(setSessionStart) {
+		if(setSessionStart || PlayerPrefs.GetString("SessionStart").Equals(string.Empty)) {
 			DateTime nowDT = System.DateTime.Now;
 			PlayerPrefs.SetString("SessionStart", nowDT.ToString("o"));
 			return nowDT;
@@ -115,8 +115,7 @@ public class StatisticsHandler : MonoBehaviour {
 			print("End Life Statistics Error: " + endLifeStatsPost.error);
 		} 
 		
-		// Logging here is keyed on the end-level test flag, not the end-life one.
-		if(submitTestEndLevelStats) {	
+		if(submitTestEndLifeStats) {	
 			print ("postURL is " + postURL);
 		}
 	}

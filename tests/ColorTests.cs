@@ -87,5 +87,19 @@ public class ColorTests
         Assert.Equal(lines, all.GetComponent<VectorLineTrackRing>().vlColor);
         Assert.Equal(lines, all.GetComponent<MeshRenderer>().material.colors["_Color"]);
         Assert.Equal(new[] { mesh, mesh }, several.GetComponent<MeshRenderer>().materials.Select((m, i) => m.colors[i == 0 ? "_Color" : "_Emission"]));
+
+        // An element that starts before the manager still gets its colour from the serialized palette.
+        GameObject early = null;
+        Scene.Load(() =>
+        {
+            early = Scene.Make("Early");
+            early.AddComponent<LineRenderer>();
+            early.AddComponent<ColorElement>().elementClass = "Lines";
+            ColorElementManager late = FirstLevel.MakePalette(FirstLevel.palette, "Lines");
+            late.paletteArray = new Color32[0];
+            late.manualElementClassAssignments = new[] { "Lines,2" };
+        });
+        Engine.Frame();
+        Assert.Equal((Color)FirstLevel.palette[2], early.GetComponent<LineRenderer>().startColor);
     }
 }

@@ -9,14 +9,14 @@ public class CubeTests
     static readonly Material boundryMaterial = new Material(), interiorMaterial = new Material();
 
     /// <summary>A 4 × 4 × 4 cube of two segments an axis, shown by a BasicCubeDisplay with a RateBuilderCubeDisplay.</summary>
-    static RateBuilderCubeDisplay Cube(string mode, float secondsToBuild)
+    static RateBuilderCubeDisplay Cube(string mode, float secondsToBuild, Vector3 position = default)
     {
         RateBuilderCubeDisplay builder = null;
         Scene.Load(() =>
         {
             FirstLevel.MakePalette(FirstLevel.palette, "XAxisLine", "YAxisLine", "ZAxisLine");
             FirstLevel.MakeClock(600, 10);
-            LevelCube cube = Scene.Make("LevelCube", "LevelCube").AddComponent<LevelCube>();
+            LevelCube cube = Scene.Make("LevelCube", "LevelCube", position).AddComponent<LevelCube>();
             cube.axisSizes = new Vector3(4, 4, 4);
             cube.axisDivisions = Vector3.one;
             GameObject go = Scene.Make("BasicCubeDisplay", "BasicCubeDisplay");
@@ -45,6 +45,11 @@ public class CubeTests
         Assert.DoesNotContain(interior, i => edges.Any(e => e.GetComponent<BuildingLine>().pointV3s.SequenceEqual(i.GetComponent<BuildingLine>().pointV3s)));
         Assert.All(edges, e => Assert.Same(boundryMaterial, e.GetComponent<LineRenderer>().material));
         Assert.All(interior, i => Assert.Same(interiorMaterial, i.GetComponent<LineRenderer>().material));
+        Assert.All(edges.Concat(interior), l =>
+        {
+            Vector3 along = l.GetComponent<BuildingLine>().pointV3s[1] - l.GetComponent<BuildingLine>().pointV3s[0];
+            Assert.Equal(along.x != 0 ? "XAxisLine" : along.y != 0 ? "YAxisLine" : "ZAxisLine", l.GetComponent<ColorElement>().elementClass);
+        });
         Assert.Equal(27, GameObject.Find("BasicCubeDisplay").GetComponent<ParticleSystem>().particleCount);
         Assert.Equal(edges.Concat(interior), builder.lineGOs);
 
@@ -58,9 +63,10 @@ public class CubeTests
     [Fact]
     public void TheBuilderOrdersLinesZYXAscendingAndWarnsOfAnUnknownMode()
     {
-        RateBuilderCubeDisplay builder = Cube("ZYX Ascending", 1f);
+        RateBuilderCubeDisplay builder = Cube("ZYX Ascending", 1f, new Vector3(10, 0, 0));
         Vector3[] starts = builder.lineGOs.Select(l => l.GetComponent<BuildingLine>().pointV3s[0]).ToArray();
         Assert.Equal(27, starts.Length);
+        Assert.Equal(6, GameObject.FindGameObjectsWithTag("CubeInteriorLine").Count(i => i.GetComponent<BuildingLine>().pointV3s[0].x == 12));
         Assert.Equal(starts.OrderBy(s => s.z).ThenBy(s => s.y).ThenBy(s => s.x), starts);
 
         string printed = Scene.Printed(() => Cube("Spiral", 1f));
@@ -84,7 +90,8 @@ public class CubeTests
         GameObject child = Scene.Make("Child", parent: parent);
         child.AddComponent<LineRenderer>();
         BuildingLine building = child.AddComponent<BuildingLine>();
-        building.SetupBuildingLine(new[] { Vector3.zero, new Vector3(0, 0, 4) });
+        building.SetupBuildingLine(new[] { new Vector3(0, 0, 2), new Vector3(0, 0, 4) });
+        Assert.Equal(new Vector3(0, 0, 2), child.GetComponent<LineRenderer>().positions[0]);
         parent.AddComponent<DisableWorldSpaceInChildLineRenderers>();
         Engine.Frame();
         Assert.False(child.GetComponent<LineRenderer>().useWorldSpace);

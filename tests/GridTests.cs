@@ -38,13 +38,13 @@ public class GridTests
         Assert.Equal(new Vector3(2, 4, 12), GameObject.Find("Placer").transform.position);
         Assert.Equal(new Vector3(0.2f, 0.2f, 0.4f), plane.transform.localScale);
         Assert.True(plane.renderer.enabled);
-        Assert.Equal(new Vector3(2, 2, 4 * 0.2f * 0.2f), beatLong.transform.localScale);
+        Assert.Equal(new Vector3(2, 2, 4 / 0.2f * 0.2f), beatLong.transform.localScale);
         Assert.True(beatLong.renderer.enabled);
-        Assert.InRange(growing.transform.localScale.z, 0.001f, 0.16f);
+        Assert.InRange(growing.transform.localScale.z, 0.001f, 4);
         Assert.True(growing.transform.position.z > 0);
         Transform tiler = GameObject.Find("Tiler").transform;
         Assert.Equal(new Vector3(4, -10, 48), tiler.position);
-        Assert.Equal(new Vector3(32 * 1.2f, 1, 144 * (1 + 1 / 94f)), tiler.localScale);
+        Assert.Equal(new Vector3(32 * 1.2f, 1, 144 * (1 + 1 / 100f)), tiler.localScale);
         Assert.Equal(new Vector2(5, 100).ToString(), tiler.GetComponent<MeshRenderer>().material.mainTextureScale.ToString());
 
         Scene.RunToStep(3);
@@ -101,6 +101,6 @@ public class GridTests
         Assert.InRange(pipe.transform.position.z - Scene.Player.transform.position.z, gap - 0.5f, gap + 0.5f);
         Assert.NotEqual(0, pipe.transform.rotation.eulerAngles.z);
         Assert.InRange(special.distancePerStep, 10.05f, 10.2f);
-        Assert.InRange(special.transform.position.z, 0.5f * 0.2f * 10, 0.6f * 0.2f * 10.2f);
+        Assert.InRange(special.transform.position.z, 0.5f * 10 / 0.2f, 0.6f * 10.2f / 0.2f);
     }
 }

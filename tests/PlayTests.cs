@@ -49,6 +49,37 @@ public class PlayTests
     }
 
     [Fact]
+    public void APlayerSpawnedInsideTheBoxHoldsItsCellAndSteersWithoutAnAnalyticsObject()
+    {
+        Scene.First();
+        Transform box = GameObject.FindGameObjectWithTag("MovementBox").transform;
+        box.position = new Vector3(4, 0, 0);
+        box.localScale = new Vector3(1.5f, 1.5f, 20);
+        Object.Destroy(GameObject.Find("GoogleAnalyticsGO"));
+        Engine.RunFrames(2);
+        Assert.Equal(4, Scene.Player.transform.position.x);
+        string printed = Scene.Printed(() => { Input.PressButton("Right Button"); Engine.Frame(); });
+        Assert.DoesNotContain("Exception", printed);
+        Assert.Equal(new Vector3(6, 0, 4), Scene.Player.GetComponent<ContinuosMovementPlayer>().TargetGridPos);
+    }
+
+    [Fact]
+    public void BeamHidingAndTheTransformUpdaterWaitQuietlyForThePlayer()
+    {
+        string printed = Scene.Printed(() =>
+        {
+            Scene.Clocked(600, () =>
+            {
+                Scene.Make("LevelCube", "LevelCube").AddComponent<LevelCube>().axisSizes = new Vector3(4, 4, 4);
+                Scene.Make("BasicCubeDisplay", "BasicCubeDisplay").AddComponent<BasicCubeDisplayManipulator>();
+                Scene.Make("Updater").AddComponent<LevelCubeTransformUpdater>();
+            });
+            Engine.RunFrames(3);
+        });
+        Assert.DoesNotContain("Exception", printed);
+    }
+
+    [Fact]
     public void BeamsBeyondTheDistanceAndUnderThePlayersCellsHideAndTheZEdgesStretch()
     {
         Scene.First();

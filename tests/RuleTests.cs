@@ -31,11 +31,14 @@ public class RuleTests
             cube = Scene.Make("LevelCube", "LevelCube", new Vector3(10, 0, 0)).AddComponent<LevelCube>();
             cube.axisSizes = new Vector3(4, 4, 8);
             cube.axisDivisions = new Vector3(1, 1, 3);
+            Scene.Make("Tiler").AddComponent<MeshRenderer>().gameObject.AddComponent<LevelCubeGridTiler>();
         });
         Engine.Frame();
         Assert.Equal((10f, 14f, 0f, 8f), (cube.xLimits[0], cube.xLimits[1], cube.zLimits[0], cube.zLimits[1]));
         Assert.Equal(45, cube.vertices.Length);
-        Assert.Equal(new Vector3(4, 4, 8), cube.vertices.Last());
+        Assert.Equal(new Vector3(14, 4, 8), cube.vertices.Last());
+        Assert.Equal(new[] { new Vector3(12, 2, 2), new Vector3(12, 2, 4), new Vector3(12, 2, 6) }, cube.interiorVertices);
+        Assert.Equal(new Vector3(12, -10, 4), GameObject.Find("Tiler").transform.position);
         Assert.Equal(new Vector3(12, 2, 2), cube.WorldPositionFromRelativeGridPosition(Vector3.one));
         Assert.Equal(new Vector3(4, 2, 6), cube.WorldScaleFromRelativeGridScale(new Vector3(2, 1, 3)));
         Assert.Equal(new Vector3(12, 0, 2), cube.NextPosition(new Vector3(10, 0, 0), new Vector3(1, 0, 1)));

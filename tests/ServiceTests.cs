@@ -55,6 +55,15 @@ public class ServiceTests
             Assert.Equal("GET /levelstats.php?player_id=" + id + "&level_id=First&lives=-1&moves=" + moves, received.Single(r => r.Contains("levelstats") && r.Contains("First")));
             Assert.StartsWith("GET /lifestats.php?player_id=" + id + "&level_id=First&lives=0&moves=" + moves + "&lifeSeconds=2.5&sessionSeconds=", received.Single(r => r.Contains("lifestats")));
             Assert.Contains("End Life Statistics Error: 500 Internal Server Error", printed);
+
+            // A handler that keeps the stored session start begins the session now when none is stored yet.
+            Scene.Load(() =>
+            {
+                Scene.Make("ReplayManager", "ReplayManager").AddComponent<ReplayManager>();
+                Scene.Make("StatisticsHandler").AddComponent<StatisticsHandler>().submitTestEndLevelStats = false;
+            });
+            Engine.Frame();
+            Assert.NotEqual(string.Empty, PlayerPrefs.GetString("SessionStart"));
         }
         finally
         {
