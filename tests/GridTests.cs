@@ -40,7 +40,7 @@ public class GridTests
         Assert.True(plane.renderer.enabled);
         Assert.Equal(new Vector3(2, 2, 4 / 0.2f * 0.2f), beatLong.transform.localScale);
         Assert.True(beatLong.renderer.enabled);
-        Assert.InRange(growing.transform.localScale.z, 0.001f, 4);
+        Assert.InRange(growing.transform.localScale.z, 0.16f, 4);
         Assert.True(growing.transform.position.z > 0);
         Transform tiler = GameObject.Find("Tiler").transform;
         Assert.Equal(new Vector3(4, -10, 48), tiler.position);
