@@ -3,7 +3,7 @@ using UnityEngine;
 using Vectrosity;
 using Xunit;
 
-/// <summary>Jobs 13 and 19: vector lines and the small behaviours.</summary>
+/// <summary>Vector lines and the small behaviours.</summary>
 public class BehaviourTests
 {
     [Fact]

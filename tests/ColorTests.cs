@@ -3,7 +3,7 @@ using UnityEngine;
 using Vectrosity;
 using Xunit;
 
-/// <summary>Job 12: palettes kept in PlayerPrefs, element classes assigned to their colours, and what ColorElement colours.</summary>
+/// <summary>Palettes kept in PlayerPrefs, element classes assigned to their colours, and what ColorElement colours.</summary>
 public class ColorTests
 {
     static ColorElementManager manager;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 2: the cube wireframe, its building and flashing lines.</summary>
+/// <summary>The cube wireframe, its building and flashing lines.</summary>
 public class CubeTests
 {
     static readonly Material boundryMaterial = new Material(), interiorMaterial = new Material();

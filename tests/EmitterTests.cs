@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6 and 7: collectables and beat emitters, in level "First", whose drums kick every 0.4 s at 300 bpm.</summary>
+/// <summary>Collectables and beat emitters, in level "First", whose drums kick every 0.4 s at 300 bpm.</summary>
 public class EmitterTests
 {
     static BeatEmitter AddEmitter(string name, string beatName = "Kick")

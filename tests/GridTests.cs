@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 and 11: grid placement and scaling, and connector pipes, in level "First" (segments 2, 2 and 4).</summary>
+/// <summary>Grid placement and scaling, and connector pipes, in level "First" (segments 2, 2 and 4).</summary>
 public class GridTests
 {
     static T Add<T>(string name) where T : Component

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 3, 4 and 5: level "First" as the example builds it.</summary>
+/// <summary>Level "First" as the example builds it.</summary>
 public class PlayTests
 {
     /// <summary>Presses the button while the player is entering the movement box, so it is still inside on the next frame.</summary>

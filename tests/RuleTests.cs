@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 20 and the rules the jobs rest on: the vector helpers, the level cube, the beat projection, the step clock, ratings and cycles.</summary>
+/// <summary>Rules the game rests on: the vector helpers, the level cube, the beat projection, the step clock, ratings and cycles.</summary>
 public class RuleTests
 {
     [Fact]

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14 to 18: statistics, the track template, the beat monitor, the FPS counter and the level reload.</summary>
+/// <summary>Statistics, the track template, the beat monitor, the FPS counter and the level reload.</summary>
 public class ServiceTests
 {
     [Fact]

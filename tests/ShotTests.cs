@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8: the turret of level "First" at (8, 4, 24) fires shots that move one cell left a step.</summary>
+/// <summary>The turret of level "First" at (8, 4, 24) fires shots that move one cell left a step.</summary>
 public class ShotTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: spawners and particle effects that follow the step clock.</summary>
+/// <summary>Spawners and particle effects that follow the step clock.</summary>
 public class StepEffectTests
 {
     static Spawn_PFX_2 Sphere(GameObject parent = null)
