@@ -5,11 +5,11 @@ using UnityEngine;
 // make sure tag corresponds with the 'mrg.targetRatingWatchTag' setting, using "UnlockEmitter" in this example
 // ... use "Untagged" for gameobjects that are placed in scene
 // for objects that are loaded in at a certain distance for a certain period, prefab them, then spawn them in from a controller for making levels
+/// <summary>
+/// Unlocks each listed BeatEmitter for a number of steps, converted to seconds at the current
+/// step length.
+/// </summary>
 public class BeatEmitterUnlocker : MonoBehaviour {
-	/// <summary>
-	/// Unlocks each listed BeatEmitter for a number of steps, converted to seconds at the current
-	/// step length.
-	/// </summary>
 	private StepClock sc;
 	
 	// Add 2 For Each Emitter

@@ -11,9 +11,6 @@ public class LevelCubeTransformUpdater : MonoBehaviour {
 	public Transform targetTransform; // To update
 	public Vector3 gridRelativePosition; // Where to update it
 	public bool gridPositionRelativeToPlayerZOnly;
-	/// <summary>
-	/// Runs every frame, looking up the player by tag until it is found.
-	/// </summary>
 	public bool onGridPositionOnly; // Don't offset 
 	public bool updatePositionOnStepOnly = true;
 	
@@ -24,6 +21,9 @@ public class LevelCubeTransformUpdater : MonoBehaviour {
 		lc = GameObject.FindGameObjectWithTag("LevelCube").GetComponent<LevelCube>();
 	}
 	
+	/// <summary>
+	/// Runs every frame, looking up the player by tag until it is found.
+	/// </summary>
 	void Update () {
 		if(cmp == null){ 
 			GameObject playerGO = GameObject.FindGameObjectWithTag("Player");

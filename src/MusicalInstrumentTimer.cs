@@ -1,9 +1,9 @@
 using UnityEngine;
 
+/// <summary>
+/// Holds only a name; it has no timing behaviour of its own.
+/// </summary>
 public class MusicalInstrumentTimer : MonoBehaviour {
-	/// <summary>
-	/// Holds only a name; it has no timing behaviour of its own.
-	/// </summary>
 	public string instrumentName;
 	
 	// Use this for initialization

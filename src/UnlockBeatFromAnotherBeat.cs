@@ -9,11 +9,11 @@ using UnityEngine;
 //		On ship
 // 3) When 'drum' beat is hit On Ship, Start Emitting Particles
 
+/// <summary>
+/// Watches one emitter during a window around a given beat and fires the BeatEmitterUnlocker on
+/// this same object when that emitter emits.
+/// </summary>
 public class UnlockBeatFromAnotherBeat : MonoBehaviour {
-	/// <summary>
-	/// Watches one emitter during a window around a given beat and fires the BeatEmitterUnlocker on
-	/// this same object when that emitter emits.
-	/// </summary>
 	private MovementRatingGenerator mrg;
 	
 	public MusicalBeatTimer unlockingBeat;
