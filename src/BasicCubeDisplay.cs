@@ -115,7 +115,7 @@ public class BasicCubeDisplay : MonoBehaviour {
 			){
 				
 				// Runs along x from this vertex to the same y and z on the high x limit.
-				GameObject XLineGO = MakeInteriorLineGO(
+				MakeInteriorLineGO(
 					givenParent,
 					"xLine "+xInterior.ToString(),
 					bV,
@@ -136,7 +136,7 @@ public class BasicCubeDisplay : MonoBehaviour {
 				)
 			){
 				
-				GameObject ZLineGO = MakeInteriorLineGO(
+				MakeInteriorLineGO(
 					givenParent,
 					"zLine "+zInterior.ToString(),
 					bV,
@@ -158,7 +158,7 @@ public class BasicCubeDisplay : MonoBehaviour {
 				)
 			){
 				
-				GameObject YLineGO = MakeInteriorLineGO(
+				MakeInteriorLineGO(
 					givenParent,
 					"yLine "+yInterior.ToString(),
 					bV,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System;
 
 // Register a Tagged Line as partially or fully covered and update the
 // line accordingly
@@ -123,7 +122,6 @@ public class BasicCubeDisplayManipulator : MonoBehaviour {
 		float maxFromPlayer = lc.zSegmentLength * beamDistanceMax;
 		float futureZ = playerGO.transform.position.z + maxFromPlayer;
 		
-		List<GameObject> beamsToUpdate = new List<GameObject>();
 		for(int n=0;n<bcdGO.transform.childCount;n++){
 			GameObject childGO = bcdGO.transform.GetChild(n).gameObject;
 			BuildingLine bl = childGO.GetComponent<BuildingLine>();
@@ -145,11 +143,6 @@ public class BasicCubeDisplayManipulator : MonoBehaviour {
 	// Ensure Verticle Beams Presently Aligned With Player Grid Position Are
 	// Not Showing
 	private void ObscureVerticleBeams(){
-		#region setDebugTimer
-		DateTime setBeamStartTime;
-		setBeamStartTime = DateTime.Now;
-		#endregion
-		
 		// Obscure All Verticle Beams
 		// Store Verticle Datum Boundry and Interior BuildingLines
 		// Hiding These For Performance
@@ -232,9 +225,5 @@ public class BasicCubeDisplayManipulator : MonoBehaviour {
 				obscuredBeamGOs[n].GetComponent<LineRenderer>().enabled = true;
 			}
 		}
-		#region debugTiming
-		DateTime setBeamEndTime = DateTime.Now;
-		TimeSpan beamElapsedTime = setBeamEndTime - setBeamStartTime;
-		#endregion
 	}
 }

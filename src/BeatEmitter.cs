@@ -203,7 +203,6 @@ public class BeatEmitter : MonoBehaviour {
 
 	private void ManageLock(){
 		if(unlockCycler != null){
-			float completion = unlockCycler.GetCycleCompletion();
 			if(unlockCycler.isCycleCompleted()){
 				unlockedEmissions = false;
 			}
@@ -259,9 +258,9 @@ public class BeatEmitter : MonoBehaviour {
 				if(emitPrefabs){
 					// The prefab is picked by currentBeatLevel, so emittedPrefabs needs an entry
 					// for every rating level that can be reached.
-					GameObject spawnedPrefab = GameObject.Instantiate(
+					GameObject.Instantiate(
 					emittedPrefabs[currentBeatLevel], emissionPositions[n].position, 
-					transform.rotation) as GameObject;
+					transform.rotation);
 				}
 			}
 		}

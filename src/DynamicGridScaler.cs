@@ -78,9 +78,7 @@ public class DynamicGridScaler : MonoBehaviour
 
     Vector3 SetTargetScale()
     {
-        Vector3 gridScale = Vector3.zero;
-
-        gridScale = lc.WorldScaleFromRelativeGridScale(relativeGridScale);
+        Vector3 gridScale = lc.WorldScaleFromRelativeGridScale(relativeGridScale);
         if (zScaleFromBeatLength == true)
         {
             // The player's travel over the beat: with segment length 2, a 0.5 s step and a 1 s beat, 2 / 0.5 * 1 = 4.
@@ -114,7 +112,6 @@ public class DynamicGridScaler : MonoBehaviour
             }
         }
 
-        List<MusicalBeatTimer> beatTimerList = new List<MusicalBeatTimer>();
         for (int i = 0; i < instrumentTimerList.Count; i++)
         {
             MusicalBeatTimer[] mBTArray = instrumentTimerList[i].GetComponentsInChildren<MusicalBeatTimer>();

@@ -94,7 +94,6 @@ public class GridScaler : MonoBehaviour
             }
         }
 
-        List<MusicalBeatTimer> beatTimerList = new List<MusicalBeatTimer>();
         for (int i = 0; i < instrumentTimerList.Count; i++)
         {
             MusicalBeatTimer[] mBTArray = instrumentTimerList[i].GetComponentsInChildren<MusicalBeatTimer>();

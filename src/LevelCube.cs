@@ -64,11 +64,10 @@ public class LevelCube : MonoBehaviour {
 	public Vector3 NextPosition(Vector3 givenCurrentPosition, Vector3 givenDirection)
 	{
 		Vector3 nextPosition = givenCurrentPosition;
-		Vector3 direction = givenDirection;
 		for (int i = 0; i < 3; i++) {
 			// Direction is scaled per axis by segment length, so a unit direction moves exactly
 			// one grid cell.
-			nextPosition[i] += (direction[i] * segmentLengths[i]);
+			nextPosition[i] += (givenDirection[i] * segmentLengths[i]);
 		}
 		
 		return nextPosition;

@@ -22,9 +22,6 @@ public class LevelCubeGridTiler : MonoBehaviour {
 		float z = (lc.zLimits[1] + lc.zLimits[0])/2.0f; 
 		transform.position = new Vector3(x, yOffset, z);
 		
-		// Get Texture Scale Aspect For TextureR
-		float scaleAspect = scaledWidth / scaledLength;
-		
 		// Divide Length By Axis Divisions for Width (amplified equally with length mod),
 		// And Minimize Length To Square Up
 		float x2 = lc.axisDivisions.x + 2.0f;

@@ -100,7 +100,6 @@ public class RateBuilderCubeDisplay : MonoBehaviour
     /// </summary>
     List<GameObject> ZYXAscendingLines(List<GameObject> givenLineGOs)
     {
-        DateTime startTime = DateTime.Now;
         List<GameObject> resultGOList = new List<GameObject>();
         for (int row = 0; row < lc.axisDivisions.z + 2; row++)
         {
@@ -124,9 +123,6 @@ public class RateBuilderCubeDisplay : MonoBehaviour
                 }
             }
         }
-
-        DateTime endTime = DateTime.Now;
-        TimeSpan elapsedTime = endTime - startTime;
 
         return resultGOList;
     }

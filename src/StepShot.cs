@@ -32,13 +32,10 @@ public class StepShot : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(playerSpawner == null) { 
-										System.DateTime t0 = System.DateTime.Now;
-					try {
-						playerSpawner = GameObject.FindGameObjectWithTag("Start").GetComponent<PlayerSpawner>();
-					} catch (System.NullReferenceException) {
-					}
-										System.DateTime t1 = System.DateTime.Now;
-                                                  System.TimeSpan diffTime = t1 - t0;
+			try {
+				playerSpawner = GameObject.FindGameObjectWithTag("Start").GetComponent<PlayerSpawner>();
+			} catch (System.NullReferenceException) {
+			}
 		}
 		if(sc.stepFrame) {
 			OnStep();

@@ -31,7 +31,7 @@ public class StepSpawner : MonoBehaviour {
 		// Spawns every stepsBetweenSpawns steps; an interval of 0 or less would never equal the
 		// incremented counter.
 		if(stepCounter == stepsBetweenSpawns) {
-			GameObject spawned = Instantiate(spawnedPrefab, transform.position, transform.rotation) as GameObject;
+			Instantiate(spawnedPrefab, transform.position, transform.rotation);
 			
 			stepCounter = 0;
 		}

@@ -40,7 +40,7 @@ public class StepTurret : MonoBehaviour {
 		// empty pattern throws.
 		bool fireBool = shotPattern[shotIndex];
 		if(fireBool) {
-			GameObject shotGO = Instantiate(shotPrefab, gameObject.transform.position, gameObject.transform.rotation) as GameObject;
+			Instantiate(shotPrefab, gameObject.transform.position, gameObject.transform.rotation);
 		}
 		
 		shotIndex++;

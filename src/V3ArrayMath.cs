@@ -21,7 +21,6 @@ public class V3ArrayMath : MonoBehaviour {
 	/// high-priority array; duplicates inside the low array are all kept.
 	/// </summary>
 	private Vector3[] SubtractDuplicateElements(Vector3[] highPriorityArray, Vector3[] lowPriorityArray) {
-		System.DateTime t0 = System.DateTime.Now;
 		System.Collections.ArrayList subtractedArrayList = new System.Collections.ArrayList();
 		
 		for(int i = 0; i < lowPriorityArray.Length; i++) {

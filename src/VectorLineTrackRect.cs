@@ -22,7 +22,6 @@ public class VectorLineTrackRect : MonoBehaviour
     void Start ()
     {
         LineType lt = LineType.Continuous;
-        Joins j = Joins.Fill;
 
         // The center argument goes unused; the corners come straight from transform.position.
         vlPoints = RectPointsFromWidthAndHeightAndCenter(rectWidth, rectHeight, transform.position.x);
@@ -32,7 +31,6 @@ public class VectorLineTrackRect : MonoBehaviour
         trackRectLine.Draw3DAuto();
 
         lifeCycler = new CycleClasses.Cycler(lifetime);
-        float thelifetime = lifeCycler.GetCycleCompletion();
     }
 	
 	void Update ()

@@ -21,9 +21,6 @@ public class VectorLineTrackRing : MonoBehaviour
 
     void Start ()
     {
-        LineType lt = LineType.Continuous;
-        Joins j = Joins.None;
-
         // The array holds two points per segment, so its size sets the room MakeEllipse has for
         // ellipseResolution segments.
         trackRingLine = new VectorLine("TrackRing", new Vector3[ellipseResolution * 2], vlColor, vlMaterial, vlWidth);
@@ -33,7 +30,6 @@ public class VectorLineTrackRing : MonoBehaviour
         trackRingLine.Draw3DAuto();
 
         lifeCycler = new CycleClasses.Cycler(lifetime);
-        float thelifetime = lifeCycler.GetCycleCompletion();
     }
 	
 	void Update ()
