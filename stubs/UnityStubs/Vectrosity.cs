@@ -7,7 +7,6 @@ using UnityEngine;
 namespace Vectrosity
 {
     public enum LineType { Discrete, Continuous }
-    public enum Joins { None, Fill }
 
     public class VectorLine
     {
