@@ -220,7 +220,7 @@ public class BasicPlayerCamera : MonoBehaviour
 	
 				// Fraction of the step elapsed, from 0 toward 1, measured in ticks of wall-clock
 				// time rather than game time.
-				float coefficent = (float)timeSinceShiftStart.Ticks / (float)timeForStep.Ticks;
+				float coefficent = (float)timeSinceShiftStart.Ticks / timeForStep.Ticks;
 	
 				Vector3 relativeTargetPos = Vector3.Lerp (lastPlayerPos, targetPos, coefficent);
 				Vector3 offsetDirection = lastPlayerPos - targetPos;

@@ -181,7 +181,7 @@ public class ColorElementManager : MonoBehaviour {
 			// Rounding a uniform float makes the first and last index half as likely as the
 			// others. Example: with 5 colours the range is 0 to 4, and index 0 comes only from 0
 			// to 0.5.
-			int randomAssociation = Mathf.RoundToInt(Random.Range(0f,(float)(givenPaletteArray.Length - 1)));
+			int randomAssociation = Mathf.RoundToInt(Random.Range(0f,givenPaletteArray.Length - 1));
 			string singleAssociationString = givenElementClasses[i]+","+randomAssociation;
 			
 			generatedArray[i] = singleAssociationString;

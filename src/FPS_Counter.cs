@@ -73,6 +73,6 @@ public class FPS_Counter : MonoBehaviour
 	public float CalculatePercentOfTimeBelowAcceptableMinimumFPS()
 	{
 		// Out of the frames measured, leaving out the five skipped ones.
-		return ((float)framesBelowAcceptableMinimumFPS / (float)(Time.frameCount - 5)) * 100;
+		return ((float)framesBelowAcceptableMinimumFPS / (Time.frameCount - 5)) * 100;
 	}
 }

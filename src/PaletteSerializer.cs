@@ -86,7 +86,7 @@ public class PaletteSerializer : MonoBehaviour {
 			string[] prefValSplit = prefVal.Split('&');
 			Color32[] returnPalette = new Color32[prefValSplit.Length];
 			for(int i = 0; i < prefValSplit.Length; i++) {
-				returnPalette[i] = (Color32) ColorPlus.ColorFromColor32String(prefValSplit[i]);
+				returnPalette[i] = ColorPlus.ColorFromColor32String(prefValSplit[i]);
 			}
 			return returnPalette;
 		} else {

@@ -64,9 +64,9 @@ public class Spawn_PFX_2 : MonoBehaviour
         if (state.Equals("expanding"))
         {
             shifts++;
-            // The float casts matter here, because integer division would give 0 until the last
+            // The float cast matters here, because integer division would give 0 until the last
             // step. With radius 25 and 3 steps the radii are about 8.3, 16.7 and 25.
-            float shiftedRadius = 0 + (sphereRadius * ((float)shifts / (float)shiftSteps));
+            float shiftedRadius = 0 + (sphereRadius * ((float)shifts / shiftSteps));
             EmitParticles(shiftedRadius);
             if (shifts == shiftSteps)
             {

@@ -18,7 +18,7 @@ public class StepClock : MonoBehaviour {
 	void Start () {
 		bep = GameObject.FindGameObjectWithTag("BeatEventProjector").GetComponent<BeatEventProjector>();
 		// Step length in milliseconds is 60000/bpm, e.g. 500 ms at 120 bpm.
-		stepTS = System.TimeSpan.FromMilliseconds((double)(1000/(bpm/60f)));
+		stepTS = System.TimeSpan.FromMilliseconds(1000/(bpm/60f));
 		// Shares the projector's list, so the projector must have run Start first.
 		scheduledStepTimes = bep.idealBeatTimes;
 		stepTimes = new List<float>();
@@ -76,7 +76,7 @@ public class StepClock : MonoBehaviour {
 				if(steps+1 < scheduledStepTimes.Count) {
 					// The wall-clock time of the next scheduled step.
 					float secondsToNextStep = scheduledStepTimes[steps+1] - Time.time;
-					nextStepTime = System.DateTime.Now.AddSeconds((double)secondsToNextStep);
+					nextStepTime = System.DateTime.Now.AddSeconds(secondsToNextStep);
 				}
 				
 				return true;
@@ -108,7 +108,7 @@ public class StepClock : MonoBehaviour {
 	bool isProgressiveStepFrame() {
 		if(System.DateTime.Now > nextStepTime) {
 			tempLastStepTime = System.DateTime.Now;
-			nextStepTime = System.DateTime.Now.AddMilliseconds((double)(1000/(bpm/60f)));
+			nextStepTime = System.DateTime.Now.AddMilliseconds(1000/(bpm/60f));
 			return true;
 		} else {
 			return false;
