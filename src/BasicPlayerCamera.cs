@@ -172,15 +172,15 @@ public class BasicPlayerCamera : MonoBehaviour
 
 		// Beams no longer at any near-player point are shown again.
 		for (int i = 0; i < obscuredBeamGOs.Count; i++) {
-			bool obscuredBeamisBehindPlayer = false;
+			bool obscuredBeamIsNearPlayer = false;
 			for (int beamIterator = 0; beamIterator < playerBeamZPointsV3s.Count; beamIterator++) {
 				if (obscuredBeamGOs[i].GetComponent<BuildingLine>().pointV3s[0] == playerBeamZPointsV3s[beamIterator]) {
-					obscuredBeamisBehindPlayer = true;
+					obscuredBeamIsNearPlayer = true;
 					break;
 				}
 			}
 
-			if (obscuredBeamisBehindPlayer == false) {
+			if (obscuredBeamIsNearPlayer == false) {
 				obscuredBeamGOs[i].GetComponent<LineRenderer>().enabled = true;
 			}
 

@@ -31,11 +31,11 @@ public class PaletteSerializer : MonoBehaviour {
 	}
 	
 	private void ClearSerializedPalettes() {
-		bool iteratorBroken = true;
+		bool searchForEmpties = true;
 		int iterator = 0;
 		// Keys run "Palettes|0", "Palettes|1", ... and the first empty value ends the run; the
 		// loop also stops after 1000 keys.
-		while(iteratorBroken) {
+		while(searchForEmpties) {
 			string prefString = "Palettes|" + iterator.ToString();
 			string prefVal = PlayerPrefs.GetString(prefString);
 			if(prefVal.Equals(string.Empty)) {
@@ -46,7 +46,7 @@ public class PaletteSerializer : MonoBehaviour {
 			iterator++;
 			if(iterator > 1000) {
 				print ("WARNING LOOP BROKEN MANUALLY IN GetNextPaletteIterator()"); 
-				iteratorBroken = false;
+				searchForEmpties = false;
 			}
 		}
 		
@@ -95,11 +95,11 @@ public class PaletteSerializer : MonoBehaviour {
 	}
 	
 	private int GetNextPaletteIterator() {
-		bool iteratorBroken = true;
+		bool searchForEmpties = true;
 		int iterator = 0;
 		// Returns the first index whose stored value is empty, or 1000 once more than 1000 keys
 		// are filled.
-		while(iteratorBroken) {
+		while(searchForEmpties) {
 			string prefString = "Palettes|" + iterator.ToString();
 			string prefVal = PlayerPrefs.GetString(prefString);
 			if(prefVal.Equals(string.Empty)) {
@@ -110,7 +110,7 @@ public class PaletteSerializer : MonoBehaviour {
 			}
 			if(iterator > 1000) {
 				print ("WARNING LOOP BROKEN MANUALLY IN GetNextPaletteIterator()"); 
-				iteratorBroken = false;
+				searchForEmpties = false;
 			}
 		}
 		return 1000;

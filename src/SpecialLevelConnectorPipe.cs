@@ -41,8 +41,8 @@ public class SpecialLevelConnectorPipe : MonoBehaviour
         float stepLengthInSeconds = ((float)sc.stepTS.TotalMilliseconds / 1000f);
         float rotationsPerSecond = rotationsPerStep / stepLengthInSeconds;
         // Degrees per second: a 0.5 s step with 2 rotations per step gives 1440 degrees per second.
-        float rotationValue0to180 = 360 * rotationsPerSecond;
-        Vector3 newRotation = new Vector3(0, 0, rotationValue0to180 * Time.deltaTime);
+        float degreesPerSecond = 360 * rotationsPerSecond;
+        Vector3 newRotation = new Vector3(0, 0, degreesPerSecond * Time.deltaTime);
 
         transform.Rotate(newRotation);
     }

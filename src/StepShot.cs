@@ -65,8 +65,8 @@ public class StepShot : MonoBehaviour {
 			if(_positionIterator != 0) {
 				// Direction is taken from the previous position to the current one and stored
 				// normalised, one entry per move after the first.
-				Vector3 relativeDirection = positions[_positionIterator-1];
-				Vector3 absoluteDirection = positions[_positionIterator]-relativeDirection;
+				Vector3 previousPosition = positions[_positionIterator-1];
+				Vector3 absoluteDirection = positions[_positionIterator]-previousPosition;
 				absoluteDirectionVectors.Add(Vector3.Normalize(absoluteDirection));
 			}
 			if(movePFX != null) {
